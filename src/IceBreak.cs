@@ -1,8 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using TMPro;
-using Eecs494.Scenes;
-using Eecs494.DialogUI;
 
 
 /// <summary>
@@ -44,7 +42,7 @@ public class IceBreak : MonoBehaviour
         // The first two calls only count; icebreakSprites needs at least two entries.
         if (breakCount == 0)
         {
-            spriteRenderer.sprite = icebreakSprites[1];
+            spriteRenderer.sprite = icebreakSprites[0];
             breakCount += 1;
         }
         else if (breakCount == 1)

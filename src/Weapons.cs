@@ -2,13 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum FaceDirection
-{
-    Left,
-    Right,
-    Up,
-    Down
-}
 public abstract class Weapons : MonoBehaviour
 {
     public string name;
