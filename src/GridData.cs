@@ -147,7 +147,7 @@ public class GridData : MonoBehaviour
                     walkableMap[i] = walkable[grid.data[i]];
                 }
 
-                return new WalkableGrid(new Vector2Int(room.x, room.y), walkableMap);
+                return new WalkableGrid(new Vector2Int(room.x * gridWidth, room.y * gridHeight), walkableMap);
             }
         }
         return null;

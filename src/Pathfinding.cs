@@ -69,7 +69,7 @@ public class Pathfinding
             foreach(Vector2Int searching in directions)
             {
                 Vector2Int searchTarget = currentTarget + searching;
-                if (!searched.ContainsKey(searchTarget))
+                if (!searched.ContainsKey(searchTarget) && grid.CanWalk(searchTarget))
                 {
                     // For example, a right step then an up-right step costs 1 + 1.414 = 2.414.
                     float realDistance = distance + searching.magnitude;

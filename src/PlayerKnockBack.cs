@@ -19,7 +19,7 @@ public class PlayerKnockBack : MonoBehaviour
     private HasHealth health;
     private SpriteRenderer playerSprite;
 
-    private bool preventKnockback = true;
+    private bool preventKnockback = false;
     private bool isKnocked = false;
     private bool isFlashing = false;
 
