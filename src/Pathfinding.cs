@@ -55,6 +55,11 @@ public class Pathfinding
             Vector2Int currentTarget = current.pos;
             // The list is kept sorted by distance, so index 0 is the cheapest pending cell.
             ongoingSearch.RemoveAt(0);
+            // A cell queued more than once is searched only from its cheapest entry.
+            if (searched.ContainsKey(currentTarget))
+            {
+                continue;
+            }
             // mark that this node is searched and was searched from the recorded "from"
             searched[currentTarget] = current.from;
 
