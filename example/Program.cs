@@ -158,7 +158,7 @@ static class Program
         byte[] roomBytes = Enumerable.Range(0, GridData.gridWidth * GridData.gridHeight)
             .Select(i => (byte)(i % 16 == 0 || i % 16 == 15 || i / 16 == 0 || i / 16 == 10 ? 1 : 0)).ToArray();
         grid.rooms = new[] { new GridData.RoomGrid { x = 0, y = 0, data = roomBytes }, new GridData.RoomGrid { x = 1, y = 0, data = roomBytes } };
-        var room0 = Obj("Room0", 8, 5.5f, parent: level).AddComponent<RoomEvents>();
+        Obj("Room0", 8, 5.5f, parent: level).AddComponent<RoomEvents>();
         var room1 = Obj("Room1", 24, 5.5f, parent: level).AddComponent<RoomEvents>();
 
         Sword sword = SwordPrefab("Sword", true);
