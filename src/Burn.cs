@@ -14,6 +14,11 @@ public class Burn : MonoBehaviour
         if (Time.fixedTime - lastBurnTime < flamethrower.burnTickSpeed)
             return;
         lastBurnTime = Time.fixedTime;
+        Burnt(flamethrower);
+    }
+
+    protected virtual void Burnt(Flamethrower flamethrower)
+    {
         HasHealth health = GetComponent<HasHealth>();
         if (health != null)
             health.DealDamage(flamethrower.damage);

@@ -4,15 +4,10 @@ using UnityEngine;
 /// On the ice that sits as a child on a frozen enemy: the flamethrower's fire breaks its IceBreak, at
 /// most once per burnTickSpeed seconds.
 /// </summary>
-public class BurnChild : MonoBehaviour
+public class BurnChild : Burn
 {
-    private float lastBurnTime = float.MinValue;
-
-    public void FireDamage(Flamethrower flamethrower)
+    protected override void Burnt(Flamethrower flamethrower)
     {
-        if (Time.fixedTime - lastBurnTime < flamethrower.burnTickSpeed)
-            return;
-        lastBurnTime = Time.fixedTime;
         IceBreak ice = GetComponent<IceBreak>();
         if (ice != null)
             ice.BreakIce();

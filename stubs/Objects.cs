@@ -52,8 +52,6 @@ namespace UnityEngine
         public Transform transform { get; }
         public GameObject gameObject => this;
 
-        public GameObject() : this("GameObject") { }
-
         public GameObject(string name)
         {
             this.name = name;

@@ -38,7 +38,6 @@ namespace UnityEngine
     {
         public static void Log(object message) => Engine.Log(message?.ToString());
         public static void LogWarning(object message) => Engine.Log("Warning: " + message);
-        public static void LogError(object message) => Engine.Log("Error: " + message);
     }
 
     /// <summary>A blank placeholder with a name.</summary>
