@@ -86,31 +86,32 @@ public class WeaponTests : SceneTest
     }
 
     [Fact] // Job 6: burning
-    public void BurnAndBurnChildActAtMostOncePerBurnTick()
+    public void TheFlameBreaksAnIceTileAndAFrozenEnemysIceOncePerBurnTick()
     {
-        Flamethrower flame = Add<Flamethrower>(Engine.Prefab("Flamethrower"), ("damage", 2), ("burnTickSpeed", 0.5f));
-        GameObject burnt = Obj("Burnt");
-        Add<HasHealth>(burnt, ("cooldownTime", 0f));
-        var burn = burnt.AddComponent<Burn>();
-        GameObject enemy = Enemy(5, 0.5f);
-        GameObject ice = Obj("Ice", 5, 0.5f, parent: enemy);
-        ice.AddComponent<SpriteRenderer>();
-        Add<IceBreak>(ice, ("icebreakSprites", Sprites(2)));
-        var burnChild = ice.AddComponent<BurnChild>();
-        Engine.Step();
-        for (int tick = 0; tick < 3; tick++)
-        {
-            burn.FireDamage(flame);
-            burn.FireDamage(flame);
-            burnChild.FireDamage(flame);
-            burnChild.FireDamage(flame);
-            Engine.Step(13);
-            Assert.Equal(6 - 2 * tick, Health(burnt));
-            burn.FireDamage(flame);
-            Engine.Step(13);
-        }
-        Assert.True(enemy.GetComponent<BoxCollider>().enabled);
+        MainCamera();
+        ArmedPlayer(5.5f, 0.5f, null, FlamethrowerPrefab());
+        Sprite[] cracks = Sprites(2);
+        GameObject tile = Obj("IceTile", 1.5f, -0.5f);
+        SpriteRenderer tileLook = tile.AddComponent<SpriteRenderer>();
+        Box(tile);
+        Add<IceTileBreak>(tile, ("icebreakSprites", cracks));
+        tile.AddComponent<Burn>();
+        GameObject enemy = Enemy(1.5f, 1.5f);
+        GameObject ice = Obj("Ice", 1.5f, 1.5f, parent: enemy);
+        SpriteRenderer iceLook = ice.AddComponent<SpriteRenderer>();
+        Box(ice);
+        Add<IceBreak>(ice, ("icebreakSprites", cracks));
+        ice.AddComponent<BurnChild>();
+        Engine.Hold("z");
+        Engine.Step(40);
+        Assert.True(tile);
+        Assert.Same(cracks[1], tileLook.sprite);
+        Assert.Same(cracks[1], iceLook.sprite);
+        Assert.False(enemy.GetComponent<BoxCollider>().enabled);
+        Engine.Step(40);
+        Assert.False(tile);
         Assert.False(ice);
+        Assert.True(enemy.GetComponent<BoxCollider>().enabled);
     }
 
     [Fact] // Job 22: Goriya aim
