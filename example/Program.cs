@@ -102,6 +102,18 @@ static class Program
         return sword;
     }
 
+    /// <summary>An ice block with two crack sprites and a break sound, broken by T.</summary>
+    static GameObject Ice<T>(string name, float x, float y, GameObject parent = null) where T : Component
+    {
+        GameObject ice = Obj(name, x, y, "Obstacle", parent);
+        Look(ice, "ice");
+        Box(ice, 1, 1);
+        T breaks = ice.AddComponent<T>();
+        Engine.Set(breaks, "icebreakSprites", Sprites("ice_crack_", "1", "2"));
+        Engine.Set(breaks, "breakSound", Clip("ice_break"));
+        return ice;
+    }
+
     /// <summary>A walking enemy: forced input from its mover, health, knockback and its death.</summary>
     static GameObject Enemy(string name, float x, float y, float speed, int health, GameObject deathVfx)
     {
@@ -228,13 +240,7 @@ static class Program
         Box(block, 1, 1);
         block.AddComponent<PushableBlock>().pushSound = Clip("block_push");
 
-        GameObject iceTile = Obj("IceTile", 4.5f, 8.5f, "Obstacle");
-        Look(iceTile, "ice");
-        Box(iceTile, 1, 1);
-        var tileBreak = iceTile.AddComponent<IceTileBreak>();
-        Engine.Set(tileBreak, "icebreakSprites", Sprites("ice_crack_", "1", "2"));
-        tileBreak.breakSound = Clip("ice_break");
-        iceTile.AddComponent<Burn>();
+        Ice<IceTileBreak>("IceTile", 4.5f, 8.5f).AddComponent<Burn>();
 
         // Room (1,0): a Goriya, a spike trap, an enemy frozen under ice, a portal back and a text.
         GameObject goriya = Enemy("Goriya", 24.5f, 8.5f, 1, 3, poof);
@@ -253,13 +259,7 @@ static class Program
 
         GameObject frozen = Enemy("FrozenStalfos", 20.5f, 2.5f, 1, 2, poof);
         frozen.AddComponent<SimpleMovement>();
-        GameObject ice = Obj("Ice", 20.5f, 2.5f, "Obstacle", frozen);
-        Look(ice, "ice");
-        Box(ice, 1, 1);
-        var iceBreak = ice.AddComponent<IceBreak>();
-        Engine.Set(iceBreak, "icebreakSprites", Sprites("ice_crack_", "1", "2"));
-        iceBreak.breakSound = Clip("ice_break");
-        ice.AddComponent<BurnChild>();
+        Ice<IceBreak>("Ice", 20.5f, 2.5f, frozen).AddComponent<BurnChild>();
 
         GameObject portal = Obj("Portal", 24.5f, 2.5f);
         Look(portal, "stairs");
