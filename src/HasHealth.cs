@@ -118,6 +118,12 @@ public class HasHealth : MonoBehaviour
         isCoolDown = false;
     }
 
+    private void OnDisable()
+    {
+        // Hiding the object stops WaitForCoolDown, so the cooldown is cleared here.
+        isCoolDown = false;
+    }
+
     /// <summary>
     /// Sets both current and full health, so later healing caps at this value.
     /// </summary>

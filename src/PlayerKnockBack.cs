@@ -182,6 +182,16 @@ public class PlayerKnockBack : MonoBehaviour
         isFlashing = false;
     }
 
+    private void OnDisable()
+    {
+        // Hiding the player stops the coroutines above, so their flags are cleared here and the
+        // sprite is left visible.
+        isKnocked = false;
+        isFlashing = false;
+        preventKnockback = false;
+        if (playerSprite != null) playerSprite.enabled = true;
+    }
+
     public bool IsKnocked()
     {
         return isKnocked;

@@ -62,9 +62,11 @@ public class RoomTests : SceneTest
     public void AWallMasterGrabsThePlayerAndBringsItBackAtResetPosition()
     {
         player.transform.position = new Vector3(2.5f, 2.5f);
+        var knockBack = player.AddComponent<PlayerKnockBack>();
         GameObject fake = Obj("FakeLink");
         fake.SetActive(false);
         GameObject wallMaster = Engine.Prefab("WallMaster");
+        wallMaster.tag = "Enemy";
         wallMaster.AddComponent<Rigidbody>();
         Box(wallMaster);
         Add<WallMasterForReal>(wallMaster, ("speed", 4f), ("fakeLink", fake), ("resetPosition", new Vector2(20.5f, 5.5f)), ("damage", 1));
@@ -81,5 +83,11 @@ public class RoomTests : SceneTest
         Assert.Equal(new Vector2(20.5f, 5.5f), Pos(player));
         Assert.Equal(new Vector2Int(1, 0), cameraController.currentRoom);
         Assert.Equal(0, Count("WallMaster(Clone)"));
+        // Hiding the player stopped its cooldown and knockback; later hits still land.
+        player.GetComponent<HasHealth>().DealDamage(1);
+        Assert.Equal(6, Health(player));
+        knockBack.KnockbackAndDealDamage(FaceDirection.Left);
+        Engine.Step(40);
+        Assert.True(Pos(player).x < 17);
     }
 }
