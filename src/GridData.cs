@@ -50,7 +50,8 @@ public class GridData : MonoBehaviour
             var walkableSet = new List<Vector2Int>();
             for (var i = 0; i < walkable.Length; i++)
             {
-                walkableSet.Add(new Vector2Int(i % GridData.gridWidth, i / GridData.gridWidth) + offset);
+                if (walkable[i])
+                    walkableSet.Add(new Vector2Int(i % GridData.gridWidth, i / GridData.gridWidth) + offset);
             }
             this.walkableSet = walkableSet.ToArray();
         }

@@ -39,7 +39,7 @@ public class IceBreak : MonoBehaviour
 
     public void BreakIce()
     {
-        // The first two calls only count; icebreakSprites needs at least two entries.
+        // The first two calls show the two cracks; icebreakSprites needs at least two entries.
         if (breakCount == 0)
         {
             spriteRenderer.sprite = icebreakSprites[0];

@@ -74,6 +74,7 @@ public class Knockback : MonoBehaviour
         // Clears the flags so the object is not stuck knocked or flashing when enabled again.
         isKnocked = false;
         isFlashing = false;
+        isStunned = false;
         isFlash = false;
         if(knockbackRoutine != null)
         {
@@ -202,6 +203,7 @@ public class Knockback : MonoBehaviour
                 knockbackRoutine = null;
             }
             isKnocked = false;
+            isStunned = false;
         }
 
         //check for deal damage and knockback collision

@@ -98,8 +98,8 @@ public class PlayerKnockBack : MonoBehaviour
             }
 
             // isActiveAndEnabled guards StartCoroutine, which cannot start a coroutine on an
-            // inactive object.
-            if (isActiveAndEnabled) StartCoroutine(KnockbackPlayer(destination));
+            // inactive object; isKnocked keeps a second lerp from starting, as in OnCollisionStay.
+            if (isActiveAndEnabled && !isKnocked) StartCoroutine(KnockbackPlayer(destination));
         }
     }
 

@@ -29,6 +29,8 @@ public class GridTests : SceneTest
             GridData.WalkableGrid grid = level.GetAIWalkableGridAt(new Vector2(left + 3, 3));
             Assert.False(grid.CanWalk(new Vector2Int(left + 5, 3)));
             Assert.True(grid.CanWalk(new Vector2Int(left + 5, 8)));
+            Assert.Equal(176 - 8, grid.GetWalkableTiles().Length);
+            Assert.All(grid.GetWalkableTiles(), cell => Assert.True(grid.CanWalk(cell)));
             List<Vector2Int> path = new Pathfinding().GetPath(Pathfinding.CanWalk.VERTICAL_HORIZONTAL, grid, new Vector2Int(left + 2, 2), new Vector2Int(left + 8, 2));
             Assert.Equal(19, path.Count);
             Assert.All(path, cell => Assert.True(grid.CanWalk(cell)));

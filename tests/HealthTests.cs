@@ -109,6 +109,18 @@ public class HealthTests : SceneTest
         Assert.InRange(Pos(enemy).x, 1.2f, 1.5f);
         Engine.Step(10);
         Assert.False(knockback.IsKnocked());
+
+        // A stun that a wall ends is over: a later stun during a knockback is ignored.
+        enemy.GetComponent<ArrowKeyMovement>().forcedInput = Vector2.zero;
+        knockback.Stun(1);
+        enemy.GetComponent<Rigidbody>().velocity = new Vector3(5, 0);
+        Engine.Step(10);
+        Assert.False(knockback.IsKnocked());
+        knockback.KnockbackAndDealDamage(FaceDirection.Left);
+        Engine.Step(2);
+        knockback.Stun(1);
+        Engine.Step(25);
+        Assert.True(Pos(enemy).x < -2, $"x {Pos(enemy).x}");
     }
 
     [Fact] // Job 12: player knockback
