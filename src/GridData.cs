@@ -103,7 +103,7 @@ public class GridData : MonoBehaviour
 
     public bool[] GetAIWalkableTiles()
     {
-        var walkableTiles = new HashSet<byte>();
+        var blockedTiles = new HashSet<byte>();
 
         // Tiles whose prefab has a collider are collected as blocked. Indices 0..254 are read, so
         // tiles needs at least 255 entries.
@@ -111,23 +111,20 @@ public class GridData : MonoBehaviour
         {
             if (tiles[i].prefab.GetComponent<Collider>() != null)
             {
-                walkableTiles.Add((byte)i);
+                blockedTiles.Add((byte)i);
             }
         }
 
-        walkableTiles.UnionWith(new byte[]{
+        blockedTiles.UnionWith(new byte[]{
             26, 27, 48, 51, 92, 93 // Raft, Ladder, Staircase
         });
-
-        var walkableTilesArray = new byte[walkableTiles.Count];
-        walkableTiles.CopyTo(walkableTilesArray);
 
         var walkable = new bool[255];
 
         for (var i = 0; i <= 254; i++)
         {
             // A tile is walkable exactly when it is not in the blocked set.
-            walkable[i] = !walkableTiles.Contains((byte)i);
+            walkable[i] = !blockedTiles.Contains((byte)i);
         }
 
         return walkable;
@@ -168,7 +165,7 @@ public class GridData : MonoBehaviour
     {
         // World position to room coordinates: (20, 5) gives (1, 0). Floor sends negative positions
         // to -1.
-        var gridPos = new Vector2Int((int)Mathf.FloorToInt(position.x / gridWidth), (int)Mathf.FloorToInt(position.y / gridHeight));
+        var gridPos = new Vector2Int(Mathf.FloorToInt(position.x / gridWidth), Mathf.FloorToInt(position.y / gridHeight));
         return GetAIWalkableGrid(gridPos);
     }
 }
