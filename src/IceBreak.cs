@@ -1,7 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using TMPro;
-
 
 /// <summary>
 /// Freezes its parent enemy by disabling movement, attack and box collider until the third BreakIce
@@ -20,15 +18,15 @@ public class IceBreak : MonoBehaviour
     void Start()
     {
         // The parent must have a BoxCollider. Movement and attack are optional.
-        if (base.GetComponentInParent<ArrowKeyMovement>() != null)
+        if (GetComponentInParent<ArrowKeyMovement>() != null)
         {
-            base.GetComponentInParent<ArrowKeyMovement>().enabled = false;
+            GetComponentInParent<ArrowKeyMovement>().enabled = false;
         }
-        if (base.GetComponentInParent<Attack>() != null)
+        if (GetComponentInParent<Attack>() != null)
         {
-            base.GetComponentInParent<Attack>().enabled = false;
+            GetComponentInParent<Attack>().enabled = false;
         }
-        base.transform.parent.GetComponent<BoxCollider>().enabled = false;
+        transform.parent.GetComponent<BoxCollider>().enabled = false;
         spriteRenderer = GetComponent<SpriteRenderer>();
 
     }
@@ -52,25 +50,25 @@ public class IceBreak : MonoBehaviour
         }
         else
         {
-            if (base.GetComponentInParent<Attack>() != null)
+            if (GetComponentInParent<Attack>() != null)
             {
-                base.GetComponentInParent<Attack>().enabled = true;
+                GetComponentInParent<Attack>().enabled = true;
             }
-            base.transform.parent.GetComponent<BoxCollider>().enabled = true;
+            transform.parent.GetComponent<BoxCollider>().enabled = true;
             if (GetComponentInParent<ArrowKeyMovement>() != null)
             {
-                base.GetComponentInParent<ArrowKeyMovement>().enabled = true;
+                GetComponentInParent<ArrowKeyMovement>().enabled = true;
                 // A freed enemy is stronger: 1.6x speed and tripled health, which also sets full
                 // health (2 becomes 6), plus collision damage collisionDamageAfter.
-                base.GetComponentInParent<ArrowKeyMovement>().movement_speed *= 1.6f;
+                GetComponentInParent<ArrowKeyMovement>().movement_speed *= 1.6f;
             }
-            if (base.GetComponentInParent<HasHealth>() != null)
+            if (GetComponentInParent<HasHealth>() != null)
             {
-                base.GetComponentInParent<HasHealth>().SetHealth(base.GetComponentInParent<HasHealth>().GetHealth() * 3);
+                GetComponentInParent<HasHealth>().SetHealth(GetComponentInParent<HasHealth>().GetHealth() * 3);
             }
-            if (base.GetComponentInParent<Knockback>() != null)
+            if (GetComponentInParent<Knockback>() != null)
             {
-                base.GetComponentInParent<Knockback>().SetDamage(collisionDamageAfter);
+                GetComponentInParent<Knockback>().SetDamage(collisionDamageAfter);
             }
             if (breakSound != null)
             {
