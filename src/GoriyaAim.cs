@@ -43,15 +43,14 @@ public class GoriyaAim : MonoBehaviour
             lastFireTime = Time.fixedTime;
         }
         else if (Time.fixedTime - lastFireTime > canFireAfter) {
-            Vector2 playerDisplacementFromEnemy = new Vector2(player.transform.position.x, player.transform.position.y) - new Vector2(transform.position.x, transform.position.y);
-            if (playerDisplacementFromEnemy.magnitude >= minPlayerDistance) {
-                FaceDirection dir = FaceDirectionUtil.GetNearestFaceDirection(playerDisplacementFromEnemy);
+            if (playerDisplacement.magnitude >= minPlayerDistance) {
+                FaceDirection dir = FaceDirectionUtil.GetNearestFaceDirection(playerDisplacement);
                 Vector2 axis = FaceDirectionUtil.GetVector(dir);
                 // proj is the part of the displacement along the chosen axis, and the remainder is
                 // the sideways offset. Example: (3, 0.5) picks Right, so proj is (3, 0) with
                 // offset 0.5, which passes the default limits.
-                Vector2 proj = Proj(playerDisplacementFromEnemy, axis) * axis;
-                if ((playerDisplacementFromEnemy - proj).magnitude <= maxPlayerFromAxisDistance && proj.magnitude <= maxPlayerOnAxisDistance) {
+                Vector2 proj = Proj(playerDisplacement, axis) * axis;
+                if ((playerDisplacement - proj).magnitude <= maxPlayerFromAxisDistance && proj.magnitude <= maxPlayerOnAxisDistance) {
                     attack.FireWeaponA(dir);
                     lastFireTime = Time.fixedTime;
                 }

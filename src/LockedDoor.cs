@@ -19,7 +19,7 @@ public class LockedDoor : MonoBehaviour
 
     public void Unlock(GameObject unlocker)
     {
-        var inventory = unlocker.gameObject.GetComponent<Inventory>();
+        var inventory = unlocker.GetComponent<Inventory>();
         if (inventory != null)
         {
             if (inventory.GetKeys() > 0)

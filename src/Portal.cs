@@ -14,7 +14,7 @@ public class Portal : MonoBehaviour
     private void Teleport(GameObject player)
     {
         player.transform.position = new Vector3(destination.x, destination.y, 0);
-        CameraController cam = Camera.main.gameObject.GetComponent<CameraController>();
+        CameraController cam = Camera.main.GetComponent<CameraController>();
         // The room is derived from destination, so destination must lie inside the target room.
         cam.SetCurrentRoom(cam.GetRoom(destination));
         if (walkAfterPortal)
@@ -24,7 +24,6 @@ public class Portal : MonoBehaviour
             cam.roomChangeDirection = walkAfterPortalDirection;
             cam.OnTransitionFinish.Invoke();
         }
-        ArrowKeyMovement movement = player.GetComponent<ArrowKeyMovement>();
     }
 
     void OnTriggerStay(Collider other)

@@ -73,7 +73,6 @@ public class Sword : Weapons
 
     private void OnTriggerStay(Collider other)
     {
-        Vector3 currentPosition = transform.position;
         if (other.CompareTag("Enemy"))   // Checks if weapon hit an enemy
         {
             if (other.gameObject.GetComponent<Knockback>() != null)
