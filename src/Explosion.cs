@@ -33,11 +33,11 @@ public class Explosion : MonoBehaviour
         if (other.CompareTag("Enemy") && !damaged.Contains(other.GetInstanceID())) {
             // Find nearest facedirection to find the direction this object should be knocked back
             Vector3 hitDir = other.transform.position - this.transform.position;
-            FaceDirection knockback = FaceDirectionUtil.GetNearestFaceDirection(new Vector2(hitDir.x, hitDir.y));
+            FaceDirection knockbackDirection = FaceDirectionUtil.GetNearestFaceDirection(new Vector2(hitDir.x, hitDir.y));
             // Get Knockback and hasHealth components, and act on them
             damaged.Add(other.GetInstanceID());
             if (other.gameObject.GetComponent<Knockback>() != null) {
-                other.gameObject.GetComponent<Knockback>().KnockbackAndDealDamage(knockback);
+                other.gameObject.GetComponent<Knockback>().KnockbackAndDealDamage(knockbackDirection);
             }
             other.gameObject.GetComponent<HasHealth>().DealDamage(damage);
         }

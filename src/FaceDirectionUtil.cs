@@ -37,15 +37,15 @@ public class FaceDirectionUtil
         };
     }
 
-    public static FaceDirection GetNearestFaceDirection(Vector2 angle)
+    public static FaceDirection GetNearestFaceDirection(Vector2 vector)
     {     
 
         // A zero vector has no direction and cannot be normalized, so it falls back to Right.
-        if(angle.magnitude == 0)
+        if(vector.magnitude == 0)
         {
             return FaceDirection.Right; //default direction
         }
-        Vector2 normAngle = angle.normalized;
+        Vector2 normVector = vector.normalized;
         float minDist = float.MaxValue;
         FaceDirection minDir = FaceDirection.Right; //default direction
         foreach (FaceDirection dir in Enum.GetValues(typeof(FaceDirection)))
@@ -53,10 +53,10 @@ public class FaceDirectionUtil
             Vector2 dirVec = GetVector(dir);
             // The nearest direction is the closest unit vector. (1,1) is about 0.765 from both
             // Right and Up. Strict < keeps the earlier enum value on a tie, so it gives Right.
-            if((dirVec-normAngle).magnitude < minDist)
+            if((dirVec-normVector).magnitude < minDist)
             {
                 minDir = dir;
-                minDist = (dirVec-normAngle).magnitude;
+                minDist = (dirVec-normVector).magnitude;
             }
         }
         return minDir;

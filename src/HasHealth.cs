@@ -57,8 +57,8 @@ public class HasHealth : MonoBehaviour
         if (godMode && renderer != null) {
             // The colour alternates every godModeFlickerDuration seconds: with 0.2, it shows blue
             // for 0.2 s, then white for 0.2 s.
-            bool color = Mathf.FloorToInt(Time.time / godModeFlickerDuration) % 2 == 0;
-            renderer.color = color ? godModeFlickerColor : Color.white;
+            bool flickerOn = Mathf.FloorToInt(Time.time / godModeFlickerDuration) % 2 == 0;
+            renderer.color = flickerOn ? godModeFlickerColor : Color.white;
         }
     }
 

@@ -46,26 +46,26 @@ public class SimpleMovement : MonoBehaviour
 
     void ChooseDirection()
     {
-        int dist = Random.Range(0, 4);
+        int choice = Random.Range(0, 4);
         moveStart = Time.fixedTime;
         shortlyAgo = new Vector2(transform.position.x, transform.position.y);
-        if (dist == 0)
+        if (choice == 0)
         {
             movement.forcedInput = Vector2.right;
         }
-        if (dist == 1)
+        if (choice == 1)
         {
             movement.forcedInput = Vector2.up;
         }
-        if (dist == 2)
+        if (choice == 2)
         {
             movement.forcedInput = Vector2.left;
         }
-        if (dist == 3)
+        if (choice == 3)
         {
             movement.forcedInput = Vector2.down;
         }
-        if (dist == 4)
+        if (choice == 4)
         {
             movement.forcedInput = Vector2.zero;
         }
