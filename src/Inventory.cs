@@ -55,11 +55,11 @@ public class Inventory : MonoBehaviour
             }
             if (Input.GetKeyDown("2"))
             {
-                UnityEngine.SceneManagement.SceneManager.LoadScene("Dungeon");
+                SceneManager.LoadScene("Dungeon");
             }
             if (Input.GetKeyDown("3"))
             {
-                UnityEngine.SceneManagement.SceneManager.LoadScene("BonusLevel");
+                SceneManager.LoadScene("BonusLevel");
             }
         }
     }

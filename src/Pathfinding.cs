@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Vector2Int = UnityEngine.Vector2Int;
 
 /// <summary>
 /// Grid search that expands the cheapest pending cell first.

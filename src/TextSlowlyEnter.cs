@@ -35,7 +35,7 @@ public class TextSlowlyEnter : MonoBehaviour
     public void Update()
     {
         // For example, 7 characters at 0.2 s finish 1.4 s after Begin.
-        float endTime = enterStartTime + charInterval * text.Length; // Note charInvertal is per character
+        float endTime = enterStartTime + charInterval * text.Length; // Note charInterval is per character
 
         if (movement != null && Time.time < endTime)
         {
