@@ -7,7 +7,7 @@ public class EnemyTests : SceneTest
 {
     private static readonly Vector2[] Axes = { Vector2.right, Vector2.up, Vector2.left, Vector2.down };
 
-    [Fact] // Job 21: enemy wandering (Gel)
+    [Fact]
     public void AGelMovesOneWayThenStopsEachStopPeriod()
     {
         var movement = Enemy(0, 0).GetComponent<ArrowKeyMovement>();
@@ -78,7 +78,7 @@ public class EnemyTests : SceneTest
         Assert.Equal(new HashSet<float> { 0, 90, 180 }, angles);
     }
 
-    [Fact] // Job 25: sprite switching
+    [Fact]
     public void SpriteSwitchesAlternateTwoSpritesAndTheStalfosFlips()
     {
         GameObject gel = Obj("Gel");

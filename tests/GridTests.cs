@@ -19,7 +19,7 @@ public class GridTests : SceneTest
 
     private static float Cost(List<Vector2Int> path) => path.Zip(path.Skip(1), (a, b) => (b - a).magnitude).Sum();
 
-    [Fact] // Job 30: room grid and paths
+    [Fact]
     public void EachRoomsGridFromItsTileBytesGivesAShortestPathAroundTheWall()
     {
         GridData level = Level();
@@ -62,7 +62,7 @@ public class GridTests : SceneTest
         Assert.Equal(new[] { 1, 26, 27, 48, 51, 92, 93 }, Enumerable.Range(0, 255).Where(i => !walkable[i]));
     }
 
-    [Fact] // Job 31: path following
+    [Fact]
     public void AnEnemyWithPathfindingAIWalksAroundTheWallToThePlayersCell()
     {
         Level();

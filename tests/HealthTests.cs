@@ -3,7 +3,7 @@ using Xunit;
 
 public class HealthTests : SceneTest
 {
-    [Fact] // Job 10: health, an enemy's death
+    [Fact]
     public void AnEnemysDeathSpawnsItsVfxInvokesOnDieAndDestroysIt()
     {
         MainCamera();
@@ -70,7 +70,7 @@ public class HealthTests : SceneTest
         Assert.Equal(8, Health(GameObject.FindWithTag("Player")));
     }
 
-    [Fact] // Job 11: knockback
+    [Fact]
     public void AHitPushesAwayAndFlashesAndContactHurtsTheTaggedObject()
     {
         GameObject enemy = Enemy(0.5f, 0.5f);
@@ -123,7 +123,7 @@ public class HealthTests : SceneTest
         Assert.True(Pos(enemy).x < -2, $"x {Pos(enemy).x}");
     }
 
-    [Fact] // Job 12: player knockback
+    [Fact]
     public void TouchingAnEnemyHurtsThePlayerAndPushesItTwoUnitsAway()
     {
         GameObject player = Player(2.5f, 0.5f);
@@ -152,7 +152,7 @@ public class HealthTests : SceneTest
         Assert.InRange(Pos(player).x, 2f, 3.1f);
     }
 
-    [Fact] // Job 23: spike trap (and the first knockback moves the player)
+    [Fact] // The first knockback also moves the player.
     public void ASpikeTrapChargesAtALinedUpPlayerHurtsAndPushesItThenRetreats()
     {
         GameObject trap = Obj("Trap", 0.5f, 0.5f);
@@ -170,7 +170,7 @@ public class HealthTests : SceneTest
         Assert.Equal(new Vector2(0.5f, 0.5f), Pos(trap));
     }
 
-    [Fact] // Job 17: frozen enemy
+    [Fact]
     public void AFrozenEnemyCannotActUntilItsThirdBreakFreesItStronger()
     {
         MainCamera();
@@ -207,7 +207,7 @@ public class HealthTests : SceneTest
         Assert.Equal(5, Health(player));
     }
 
-    [Fact] // Job 18: ice tile
+    [Fact]
     public void AnIceTileCracksTwiceThenBreaks()
     {
         GameObject tile = Obj("IceTile");
@@ -228,7 +228,7 @@ public class HealthTests : SceneTest
         Assert.False(tile);
     }
 
-    [Fact] // Job 19: explosion
+    [Fact]
     public void AnExplosionHurtsEachEnemyOnceAndGoesAfterItsDuration()
     {
         GameObject explosion = Obj("Explosion");
@@ -244,7 +244,7 @@ public class HealthTests : SceneTest
         Assert.False(explosion);
     }
 
-    [Fact] // Job 20: projectile
+    [Fact]
     public void AProjectileHurtsAndKnocksThePlayerLeftAndAnyCollisionDestroysIt()
     {
         GameObject player = Player(0.5f, 0.5f);
@@ -264,7 +264,7 @@ public class HealthTests : SceneTest
         Assert.True(Pos(player).x < 0);
     }
 
-    [Fact] // Job 26: spawn on defeat
+    [Fact]
     public void SpawnOnDefeatShowsItsObjectAndFiresOnceAfterTheRequiredDefeats()
     {
         GameObject reward = Obj("Reward");

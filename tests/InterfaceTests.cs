@@ -5,7 +5,7 @@ using Xunit;
 
 public class InterfaceTests : SceneTest
 {
-    [Fact] // Job 7: inventory
+    [Fact]
     public void KeysCycleWeaponBCheatAndLoadScenesOnThePlayerOnly()
     {
         Engine.RegisterScene("Dungeon", () => Obj("Rebuilt"));
@@ -31,7 +31,7 @@ public class InterfaceTests : SceneTest
         Assert.False(player);
     }
 
-    [Fact] // Job 8: HUD texts
+    [Fact]
     public void TheDisplayersShowHealthKeysAndRupees()
     {
         GameObject player = Obj("Player");
@@ -45,7 +45,7 @@ public class InterfaceTests : SceneTest
         Assert.Equal(new[] { "Health: 5", "Keys: 2", "Rupees: 7" }, new[] { healthText.text, keysText.text, rupeesText.text });
     }
 
-    [Fact] // Job 9: HUD slide
+    [Fact]
     public void SpaceTogglesThePanelBetweenZeroAndMinus272EasedEachFrame()
     {
         GameObject panel = Obj("Panel");
@@ -61,7 +61,7 @@ public class InterfaceTests : SceneTest
         Assert.Equal(-244.8f, rect.anchoredPosition.x, 2);
     }
 
-    [Fact] // Job 27: slow text
+    [Fact]
     public void BeginTypesTheTextWhileThePlayerIsHeldThenFreesIt()
     {
         MainCamera();
@@ -82,7 +82,7 @@ public class InterfaceTests : SceneTest
         Assert.Equal("", typer.textObj.text);
     }
 
-    [Fact] // Job 28: audio on enable
+    [Fact]
     public void PlayAudioOnEnablePlaysItsClipsOnEnableAndDisable()
     {
         MainCamera();
@@ -93,7 +93,7 @@ public class InterfaceTests : SceneTest
         Assert.Equal(new[] { "Sound: on", "Sound: on2", "Sound: off" }, Engine.Lines);
     }
 
-    [Fact] // Job 29: screen shake
+    [Fact]
     public void TheFirstInstanceShakesWithinRadiusThenReturnsToRest()
     {
         GameObject rig = Obj("Rig", 5, 5);

@@ -5,7 +5,7 @@ using Xunit;
 
 public class MovementTests : SceneTest
 {
-    [Fact] // Job 1: walking
+    [Fact]
     public void ArrowKeysWalkAtMovementSpeedUntilAWallAndForcedInputOrAKnockbackTakeOver()
     {
         GameObject player = Player(0.5f, 0.5f);
@@ -27,7 +27,7 @@ public class MovementTests : SceneTest
         Assert.Equal(0.9f, Pos(player).y, 3);
     }
 
-    [Fact] // Job 2: walk animation
+    [Fact]
     public void WalkingRunsTheAnimatorAndStandingShowsTheIdleSpriteOfTheLastFacing()
     {
         GameObject player = ArmedPlayer(0, 0, SwordPrefab());
@@ -42,7 +42,7 @@ public class MovementTests : SceneTest
         Assert.Same(player.GetComponent<InputToAnimator>().idle[1], player.GetComponent<SpriteRenderer>().sprite);
     }
 
-    [Fact] // Job 3: frame animation
+    [Fact]
     public void MovementAnimatorPlaysTheFacingsFramesAndRestartsOnTurning()
     {
         GameObject goriya = Enemy(0, 0);
@@ -68,7 +68,7 @@ public class MovementTests : SceneTest
         Assert.Same(frames[2].sprites[0], look.sprite);
     }
 
-    [Fact] // Job 15: locked door
+    [Fact]
     public void TouchingALockedDoorWithAKeySpendsItAndOpensTheDoor()
     {
         MainCamera();
@@ -94,7 +94,7 @@ public class MovementTests : SceneTest
         Assert.True(Pos(player).x > 3);
     }
 
-    [Fact] // Job 16: pushable block
+    [Fact]
     public void APushedBlockSlidesOneTileAwayOnceAndFiresOnPush()
     {
         GameObject player = Player(0.5f, 0.5f);

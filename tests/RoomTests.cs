@@ -14,7 +14,7 @@ public class RoomTests : SceneTest
         player.AddComponent<CameraFocus>();
     }
 
-    [Fact] // Job 13: rooms
+    [Fact]
     public void WalkingIntoTheNextRoomScrollsTheCameraStepsInAndFiresTheRoomEvents()
     {
         GameObject level = Obj("Level");
@@ -43,7 +43,7 @@ public class RoomTests : SceneTest
         Assert.Equal(new[] { "exit 0", "first 1", "enter 1", "enter 0", "exit 0", "enter 1" }, events);
     }
 
-    [Fact] // Job 14: portal
+    [Fact]
     public void APortalMovesThePlayerAndTheCameraAndWalksItOn()
     {
         GameObject portal = Obj("Portal", 11.5f, 5.5f);
@@ -58,7 +58,7 @@ public class RoomTests : SceneTest
         Assert.InRange(Pos(player).y, 6.5f, 7f);
     }
 
-    [Fact] // Job 24: wall master
+    [Fact]
     public void AWallMasterGrabsThePlayerAndBringsItBackAtResetPosition()
     {
         player.transform.position = new Vector3(2.5f, 2.5f);

@@ -5,7 +5,7 @@ using Xunit;
 
 public class RuleTests : SceneTest
 {
-    [Fact] // Job 32: rolling ball
+    [Fact]
     public void TheAxesAccelerateTheBallAndEveryCollisionReachesTheCallbacksInOrder()
     {
         GameObject ball = Obj("Ball", 0.5f, 0.5f);
@@ -24,7 +24,7 @@ public class RuleTests : SceneTest
         Assert.Equal(new[] { "first Wall", "second Wall" }, calls);
     }
 
-    [Fact] // Job 33: serializable dictionary
+    [Fact]
     public void DictionaryEntriesSurviveSerializationAndMismatchedListsThrow()
     {
         Sprite[] sprites = Sprites(2);

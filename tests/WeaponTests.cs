@@ -12,7 +12,7 @@ public class WeaponTests : SceneTest
             ("coneTipOffset", new Vector3[4]), ("meshFilter", flame.AddComponent<MeshFilter>()));
     }
 
-    [Fact] // Job 4: sword (and job 2: attacking leaves the sprite alone)
+    [Fact] // Attacking also leaves the player's sprite alone.
     public void TheSwordHitsTheEnemyAheadAndItsBeamVanishesOnItsFirstHit()
     {
         MainCamera();
@@ -51,7 +51,7 @@ public class WeaponTests : SceneTest
         Assert.Equal(0, attack.projectileCount);
     }
 
-    [Fact] // Job 5: flamethrower
+    [Fact]
     public void HeldFireBurnsWhatTheConeReachesAndTheFlameGoesAfterRelease()
     {
         MainCamera();
@@ -85,7 +85,7 @@ public class WeaponTests : SceneTest
         Assert.Equal(0, Count("Flamethrower(Clone)"));
     }
 
-    [Fact] // Job 6: burning
+    [Fact]
     public void TheFlameBreaksAnIceTileAndAFrozenEnemysIceOncePerBurnTick()
     {
         MainCamera();
@@ -114,7 +114,7 @@ public class WeaponTests : SceneTest
         Assert.True(enemy.GetComponent<BoxCollider>().enabled);
     }
 
-    [Fact] // Job 22: Goriya aim
+    [Fact]
     public void AGoriyaFiresAtAPlayerLinedUpOnAnAxisOnceCanFireAfterHasPassed()
     {
         MainCamera();
